@@ -1,5 +1,4 @@
-// A plain stand-in for the Unity engine, not Unity's code: only what the scripts in src/ call,
-// and a few host-only members (not Unity's) for the runner in example/.
+// A plain stand-in for the Unity engine, not Unity's code: what src/ calls, and host-only members for example/.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,8 +18,8 @@ namespace UnityEngine
 
 	public class GameObject : Object
 	{
-		internal static List<GameObject> scene = new List<GameObject>();
-		internal List<Component> components = new List<Component>();
+		internal static List<GameObject> scene = new();
+		internal List<Component> components = new();
 		public string tag = "Untagged";
 		public int layer;
 		public bool activeSelf { get; private set; } = true;
@@ -61,38 +60,28 @@ namespace UnityEngine
 		public Vector3 position;
 		public Quaternion rotation;
 		public Quaternion localRotation { get => rotation; set => rotation = value; }
-		public Vector3 forward => new Vector3(MathF.Sin(rotation.y * Mathf.Deg2Rad) * MathF.Cos(rotation.x * Mathf.Deg2Rad), -MathF.Sin(rotation.x * Mathf.Deg2Rad), MathF.Cos(rotation.y * Mathf.Deg2Rad) * MathF.Cos(rotation.x * Mathf.Deg2Rad));
+		public Vector3 forward => Forward(rotation.x * Mathf.Deg2Rad, rotation.y * Mathf.Deg2Rad);
+
+		static Vector3 Forward(float x, float y) => new Vector3(MathF.Sin(y) * MathF.Cos(x), -MathF.Sin(x), MathF.Cos(y) * MathF.Cos(x));
 	}
 
 	public class MonoBehaviour : Component
 	{
 		internal bool started;
 
-		public void StartCoroutine(IEnumerator routine) => Host.Run(new Host.Routine { owner = this, steps = routine });
+		public void StartCoroutine(IEnumerator routine) => Host.Run(new Host.Routine(this, routine));
 
 		public void StopAllCoroutines() => Host.routines.RemoveAll(r => r.owner == this);
 	}
 
-	public class WaitForSeconds
+	public class WaitForSeconds(float seconds)
 	{
-		internal float seconds;
-
-		public WaitForSeconds(float seconds)
-		{
-			this.seconds = seconds;
-		}
+		internal float seconds = seconds;
 	}
 
-	public struct Vector3
+	public struct Vector3(float x, float y, float z)
 	{
-		public float x, y, z;
-
-		public Vector3(float x, float y, float z)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = z;
-		}
+		public float x = x, y = y, z = z;
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -108,7 +97,7 @@ namespace UnityEngine
 
 		public static Quaternion Euler(float x, float y, float z) => new Quaternion { x = x, y = y, z = z };
 		public static Quaternion Euler(Vector3 angles) => Euler(angles.x, angles.y, angles.z);
-		public static Quaternion LookRotation(Vector3 d) => Euler(-MathF.Atan2(d.y, MathF.Sqrt(d.x * d.x + d.z * d.z)) / Mathf.Deg2Rad, MathF.Atan2(d.x, d.z) / Mathf.Deg2Rad, 0);
+		public static Quaternion LookRotation(Vector3 d) => Euler(-MathF.Asin(d.normalized.y) / Mathf.Deg2Rad, MathF.Atan2(d.x, d.z) / Mathf.Deg2Rad, 0);
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => Euler(Turn(a.x, b.x, t), Turn(a.y, b.y, t), Turn(a.z, b.z, t));
 		static float Turn(float from, float to, float t) => from + (((to - from) % 360 + 540) % 360 - 180) * Mathf.Clamp(t, 0, 1);
 	}
@@ -122,7 +111,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random random = new System.Random();
+		static System.Random random = new();
 
 		public static void InitState(int seed) => random = new System.Random(seed);
 		public static int Range(int min, int max) => random.Next(min, max);
@@ -138,7 +127,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		// host-only: this frame's input, set by the runner and cleared after the frame
+		// host-only: this frame's input
 		public static KeyCode key;
 		public static float mouseX, mouseY;
 		public static bool click;
@@ -155,12 +144,12 @@ namespace UnityEngine
 		public static void Quit() => quit = true;
 	}
 
-	public enum CursorLockMode { None, Locked, Confined }
+	public enum CursorLockMode { None, Locked }
 
 	public static class Cursor
 	{
 		public static CursorLockMode lockState;
-		public static bool visible = true;
+		public static bool visible;
 	}
 
 	public static class Debug
@@ -198,7 +187,7 @@ namespace UnityEngine
 
 	public class Animator : Component
 	{
-		Dictionary<string, bool> values = new Dictionary<string, bool>();
+		Dictionary<string, bool> values = new();
 
 		public void SetBool(string name, bool value) => values[name] = value;
 		public void SetTrigger(string name) => values[name] = true;
@@ -214,7 +203,7 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public float mass = 1;
-		internal HashSet<Collider> contacts = new HashSet<Collider>();
+		internal HashSet<Collider> contacts = new();
 
 		public void AddForce(Vector3 force) => velocity += force * (0.02f / mass);
 	}
@@ -265,74 +254,55 @@ namespace UnityEngine
 			return hit.collider != null;
 		}
 
-		// Each body falls, moves by its velocity and stops at a solid box; only new contacts send messages.
+		// Bodies fall and move, stopping where they would enter a solid box; new contacts send messages.
 		internal static void Step(float dt)
 		{
-			var colliders = Object.FindObjectsOfType<Collider>();
+			var boxes = Object.FindObjectsOfType<Collider>();
 			foreach (var body in Object.FindObjectsOfType<Rigidbody>())
 			{
 				var own = body.GetComponent<Collider>();
 				body.velocity.y -= 9.81f * dt;
 				var to = body.transform.position + body.velocity * dt;
-				var touching = new HashSet<Collider>(Array.FindAll(colliders, c => c != own && !c.isTrigger && c.Overlaps(to, own.size)));
-				if (touching.Count > 0)
-				{
-					to = body.transform.position;
+				var touching = boxes.Where(c => c != own && c.Overlaps(to, own.size)).ToHashSet();
+				if (touching.Any(c => !c.isTrigger))
 					body.velocity = default;
-				}
-				body.transform.position = to;
-				touching.UnionWith(Array.FindAll(colliders, c => c != own && c.isTrigger && c.Overlaps(to, own.size)));
-				foreach (var c in touching)
-				{
-					if (body.contacts.Contains(c))
-						continue;
-					var message = c.isTrigger ? "OnTriggerEnter" : "OnCollisionEnter";
-					Host.Send(c.gameObject, message, c.isTrigger ? own : new Collision { collider = own });
-					Host.Send(own.gameObject, message, c.isTrigger ? c : new Collision { collider = c });
-				}
+				else
+					body.transform.position = to;
+				foreach (var c in touching.Except(body.contacts))
+					foreach (var (one, other) in new[] { (c, own), (own, c) })
+						foreach (var b in one.gameObject.components.OfType<MonoBehaviour>().ToArray())
+							Host.Send(b, c.isTrigger ? "OnTriggerEnter" : "OnCollisionEnter", c.isTrigger ? other : new Collision { collider = other });
 				body.contacts = touching;
 			}
 		}
 	}
 
-	// Host-only: Unity's player loop, run a frame at a time by the runner.
+	// Host-only: the player loop. A frame of 0.02 s: Start where due, physics, Update, due coroutines; input is cleared.
 	public static class Host
 	{
-		internal class Routine
+		internal record Routine(MonoBehaviour owner, IEnumerator steps)
 		{
-			public MonoBehaviour owner;
-			public IEnumerator steps;
 			public float wake;
 		}
 
-		internal static List<Routine> routines = new List<Routine>();
+		internal static List<Routine> routines = new();
 
 		internal static void Run(Routine r)
 		{
-			if (!r.steps.MoveNext())
+			routines.Remove(r);
+			if (r.steps.MoveNext())
 			{
-				routines.Remove(r);
-				return;
-			}
-			r.wake = Time.time + (r.steps.Current is WaitForSeconds wait ? wait.seconds : 0);
-			if (!routines.Contains(r))
+				r.wake = Time.time + (r.steps.Current is WaitForSeconds wait ? wait.seconds : 0);
 				routines.Add(r);
-		}
-
-		internal static void Send(GameObject go, string message, object arg)
-		{
-			foreach (var c in go.components.ToArray())
-				if (c is MonoBehaviour)
-					Send(c, message, arg);
+			}
 		}
 
 		internal static void Send(Component c, string message, params object[] args)
 		{
 			var method = c.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			method?.Invoke(c, method.GetParameters().Length == 0 ? null : args);
+			method?.Invoke(c, args);
 		}
 
-		// One frame of 0.02 s: Start where due, physics, Update, due coroutines; then the frame's input is cleared.
 		public static void Frame()
 		{
 			Time.deltaTime = 0.02f * Time.timeScale;
@@ -351,9 +321,7 @@ namespace UnityEngine
 			foreach (var r in routines.ToArray())
 				if (routines.Contains(r) && Time.time >= r.wake - 0.001f)
 					Run(r);
-			Input.key = KeyCode.None;
-			Input.mouseX = Input.mouseY = 0;
-			Input.click = false;
+			(Input.key, Input.mouseX, Input.mouseY, Input.click) = (KeyCode.None, 0, 0, false);
 		}
 	}
 }
@@ -385,7 +353,7 @@ namespace UnityEngine.SceneManagement
 {
 	public static class SceneManager
 	{
-		public static Dictionary<string, Action> scenes = new Dictionary<string, Action>(); // host-only: the runner's layouts
+		public static Dictionary<string, Action> scenes = new(); // host-only: the runner's layouts
 
 		public static void LoadScene(string name)
 		{
