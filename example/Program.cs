@@ -1,5 +1,4 @@
-// The runner does the engine's part: it lays out the scenes in code (blank placeholders for art and sound),
-// reads a command a line from standard input and runs frames.
+// The runner does the engine's part: lays out the scenes (blank art and sound), reads commands, runs frames.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -11,12 +10,9 @@ using Object = UnityEngine.Object;
 
 public static class Scenes
 {
-	public const int ThrowableLayer = 8;
-
 	public static void Start()
 	{
 		Time.timeScale = 1;
-		Application.quit = false;
 		SceneManager.scenes["TitleScreen"] = TitleScreen;
 		SceneManager.scenes["GameScene"] = GameScene;
 		SceneManager.LoadScene("TitleScreen");
@@ -70,7 +66,6 @@ public static class Scenes
 		manager.gameOverClip = Clip("game over");
 		manager.source = manager.gameObject.AddComponent<AudioSource>();
 		manager.source.clip = manager.mainClip;
-		manager.source.loop = true;
 		manager.source.Play();
 
 		var look = Place("Camera", "Player", 0, 1.2f, 0).AddComponent<MouseLook>();
@@ -80,7 +75,7 @@ public static class Scenes
 		look.yMinClamp = -60;
 		look.yMaxClamp = 60;
 		look.pickMinDistance = 2;
-		look.throwableLayer = 1 << ThrowableLayer;
+		look.throwableLayer = 1 << 8;
 		look.pickObject = Place("PickPoint", "Untagged", 0, 1.1f, 0.4f);
 		look.pickFollowSpeed = 10;
 		look.minFaceDownAngle = 45;
@@ -121,7 +116,7 @@ public static class Scenes
 	static void AddThrowable(string name, float x, int scores, int anger)
 	{
 		var body = Place(name, "Throwable", x, 0.81f, 0.7f, new Vector3(0.1f, 0.1f, 0.1f));
-		body.layer = ThrowableLayer;
+		body.layer = 8;
 		body.AddComponent<Rigidbody>().mass = 0.25f;
 		body.AddComponent<AudioSource>();
 		var throwable = body.AddComponent<Throwable>();
@@ -136,6 +131,8 @@ public static class Program
 	static void Main()
 	{
 		Scenes.Start();
+		Host.Frame();
+		Console.WriteLine(Describe());
 		string line;
 		while (!Application.quit && (line = Console.ReadLine()) != null)
 		{
@@ -149,10 +146,7 @@ public static class Program
 			else if (w.Length == 2 && w[0] == "key" && Enum.TryParse(w[1], out KeyCode key))
 				Input.key = key;
 			else if (w.Length == 3 && w[0] == "mouse" && float.TryParse(w[1], out x) && float.TryParse(w[2], out y))
-			{
-				Input.mouseX = x;
-				Input.mouseY = y;
-			}
+				(Input.mouseX, Input.mouseY) = (x, y);
 			else if (w.Length == 1 && w[0] == "click")
 				Input.click = true;
 			else if (w.Length == 2 && w[0] == "wait" && float.TryParse(w[1], out x) && x >= 0)
