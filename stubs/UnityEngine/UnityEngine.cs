@@ -241,7 +241,7 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int value) => new LayerMask { value = value };
 	}
 
-	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+	public enum QueryTriggerInteraction { Ignore }
 
 	public static class Physics
 	{
@@ -357,14 +357,9 @@ namespace UnityEngine.SceneManagement
 
 		public static void LoadScene(string name)
 		{
-			if (!scenes.TryGetValue(name, out var layOut))
-			{
-				Console.Error.WriteLine("Scene '" + name + "' couldn't be loaded");
-				return;
-			}
 			GameObject.scene.Clear();
 			Host.routines.Clear();
-			layOut();
+			scenes[name]();
 		}
 	}
 }
