@@ -47,6 +47,7 @@ namespace _conveyor.JamProject
 			{
 				Debug.Log("Game Over! (anger exceeded min value!)");
 				manager.GameOver();
+				return;
 			}
 
 			if(manager.FindChance())

@@ -19,6 +19,7 @@ namespace _conveyor.JamProject
 		private AudioSource source;
 
 		private Quaternion realRot;
+		private string pickedBool;
 
 		void Start()
 		{
@@ -45,14 +46,14 @@ namespace _conveyor.JamProject
 
 		public void Pick()
 		{
-			manager.crosshairAnimator.SetBool(manager.GetBoolValue(), true);
+			manager.crosshairAnimator.SetBool(pickedBool = manager.GetBoolValue(), true);
 			isPicked = true;
 			look.isPicking = true;
 		}
 
 		public void Drop()
 		{
-			manager.crosshairAnimator.SetBool("idle", false);
+			manager.crosshairAnimator.SetBool(pickedBool, false);
 			isPicked = false;
 			look.isPicking = false;
 		}

@@ -74,7 +74,7 @@ public class GameTests
 		Assert.True(manager.crosshairAnimator.GetBool("hard"));
 		Assert.Equal(Object.FindObjectOfType<MouseLook>().pickObject.transform.position, ball.transform.position);
 		Frame(0, 15, true);
-		Assert.True(ball.GetComponent<Rigidbody>().velocity.z > 15);
+		Assert.True(ball.GetComponent<Rigidbody>().velocity.z > 15 && !manager.crosshairAnimator.GetBool("hard"));
 	}
 
 	[Fact]
@@ -91,7 +91,7 @@ public class GameTests
 		Assert.Equal(anger, manager.currentAnger);
 		Frames(3);
 		teacher.RaiseAnger(100);
-		Assert.True(manager.gameOver);
+		Assert.True(manager.gameOver && !manager.dangerUI.activeSelf && manager.source.clip == manager.gameOverClip);
 	}
 
 	[Fact]
