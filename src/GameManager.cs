@@ -174,7 +174,7 @@ namespace _conveyor.JamProject
 			scoresText.text = "Scores: " + Scores.ToString();
 		}
 
-		public string GetBoolValue()
+		public string GetBoolName()
 		{
 			string boolType = "idle";
 

@@ -46,7 +46,7 @@ namespace _conveyor.JamProject
 
 		public void Pick()
 		{
-			manager.crosshairAnimator.SetBool(pickedBool = manager.GetBoolValue(), true);
+			manager.crosshairAnimator.SetBool(pickedBool = manager.GetBoolName(), true);
 			isPicked = true;
 			look.isPicking = true;
 		}

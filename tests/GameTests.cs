@@ -174,7 +174,7 @@ public class GameTests
 		foreach (var (anger, band) in new[] { (31, "normal"), (50, "idle"), (74, "hard"), (100, "very hard") })
 		{
 			manager.currentAnger = anger;
-			Assert.Equal(band, manager.GetBoolValue());
+			Assert.Equal(band, manager.GetBoolName());
 		}
 		manager.currentAnger = 88;
 		Assert.All(Enumerable.Range(0, 200), i => Assert.True(manager.FindChance()));
